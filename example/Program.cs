@@ -145,8 +145,9 @@ public sealed class Game
             _shown[path] = on;
 
             string text = t.GetComponent<TMP_Text>()?.text;
-            if (text != null && (!_texts.TryGetValue(path, out string old) || old != text)) Console.WriteLine($"  {path}: \"{text}\"");
-            if (text != null) _texts[path] = text;
+            if (text == null || _texts.GetValueOrDefault(path) == text) continue;
+            Console.WriteLine($"  {path}: \"{text}\"");
+            _texts[path] = text;
         }
 
         Vector3 pos = Scene.Player.position, facing = Scene.Player.forward, look = Scene.Camera.forward;
