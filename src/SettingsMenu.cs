@@ -25,14 +25,14 @@ public class SettingsMenu : MonoBehaviour
     [SerializeField] private Slider _sensitivitySlider;
 
     [SerializeField, Tooltip("Sensitivity value that maps to slider = 1.")]
-    private float _maxSensitivity = 500f;
+    private float _maxSensitivity = 10f;
 
     private bool _isOpen;
 
     private void Start()
     {
-        // Defaults apply when nothing is saved: full volume and sensitivity 0.3, which is 150 with
-        // the default maximum of 500.
+        // Defaults apply when nothing is saved: full volume and sensitivity 0.3, which is 3 with
+        // the default maximum of 10.
         _masterSlider.value      = PlayerPrefs.GetFloat("Vol_Master", 1f);
         _musicSlider.value       = PlayerPrefs.GetFloat("Vol_Music", 1f);
         _soundsSlider.value      = PlayerPrefs.GetFloat("Vol_Sounds", 1f);

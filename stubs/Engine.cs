@@ -42,6 +42,7 @@ namespace UnityEngine
             InputAction.Reset();
             Physics.Reset();
             Time.frameCount = 0;
+            Time.deltaTime = 0.02f;
             Cursor.lockState = CursorLockMode.None;
             Cursor.visible = true;
         }
@@ -59,7 +60,8 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float deltaTime => 0.02f;
+        /// <summary>Settable here, unlike the engine's, so that a test can run another frame rate.</summary>
+        public static float deltaTime { get; set; } = 0.02f;
         public static int frameCount { get; internal set; }
     }
 

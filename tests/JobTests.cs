@@ -58,6 +58,12 @@ public class JobTests : GameTest
         Assert.Equal(Sin(20f), Game.Scene.Camera.forward.y, 3);
         Do("look 0 -50 5");
         Assert.Equal(-Sin(80f), Game.Scene.Camera.forward.y, 3);
+
+        // At twice the frame rate the same mouse travel comes in twice the frames and turns as far.
+        Time.deltaTime = 0.01f;
+        Do("look 15 10 2");
+        AssertNear(Quaternion.Euler(0f, 180f, 0f) * Vector3.forward, Game.Scene.Player.forward);
+        Assert.Equal(-Sin(20f), Game.Scene.Camera.forward.y, 3);
     }
 
     [Fact]
@@ -208,7 +214,7 @@ public class JobTests : GameTest
         string start = Printed();
         Assert.Contains("[mixer] Master = -6.02", start);
         Assert.Contains("[mixer] Music = 0", start);
-        // 0.6 x 500 = 300: 60 degrees of turn and 6 of pitch.
+        // 0.6 x 10 = 6: 60 degrees of turn and 6 of pitch.
         Do("look 10 0", "look 0 -1");
         AssertNear(Quaternion.Euler(0f, 60f, 0f) * Vector3.forward, Game.Scene.Player.forward);
         Assert.Equal(-Sin(6f), Game.Scene.Camera.forward.y, 3);

@@ -14,7 +14,7 @@ namespace Player
 
         [SerializeField]
         [Tooltip("Vertical look sensitivity in degrees per unit of mouse input.")]
-        private float _sensitivity = 150f;
+        private float _sensitivity = 3f;
 
         [SerializeField]
         [Range(-90f, 0f)]
@@ -40,9 +40,9 @@ namespace Player
         public void Tick(float mouseY)
         {
             // Subtracting makes positive mouse Y pitch the camera up, since negative X rotation
-            // looks upward. For example, 0.1 input at 150 sensitivity over a 0.02 s frame gives a
-            // 0.3 degree change.
-            _currentPitch -= mouseY * _sensitivity * Time.deltaTime;
+            // looks upward. The delta is already per frame, so it is not scaled by frame time; for
+            // example, 0.1 input at 3 sensitivity gives a 0.3 degree change.
+            _currentPitch -= mouseY * _sensitivity;
             // Clamping the stored angle rather than the transform keeps the pitch from
             // accumulating beyond the limits, so reversing the mouse responds at once.
             _currentPitch = Mathf.Clamp(_currentPitch, _pitchMin, _pitchMax);

@@ -14,7 +14,7 @@ namespace Player
 
         [SerializeField]
         [Tooltip("Horizontal rotation sensitivity in degrees per unit of mouse input.")]
-        private float _rotationSensitivity = 150f;
+        private float _rotationSensitivity = 3f;
 
         [SerializeField]
         [Tooltip("Interval in seconds between footstep sounds while moving.")]
@@ -72,9 +72,9 @@ namespace Player
 
         private void ApplyRotation(float mouseX)
         {
-            // Scaling by deltaTime turns the per-frame mouse delta into a frame-rate dependent
-            // rate; sensitivity and frame time together set the degrees turned.
-            float deltaYaw = mouseX * _rotationSensitivity * Time.deltaTime;
+            // The mouse delta is already per frame, so it is not scaled by frame time; sensitivity
+            // alone sets the degrees turned.
+            float deltaYaw = mouseX * _rotationSensitivity;
             transform.Rotate(Vector3.up, deltaYaw);
         }
     }
