@@ -24,6 +24,7 @@ namespace Interactable
 
         protected bool _isOpen;
         private Coroutine _autoCloseRoutine;
+        private Coroutine _openRoutine;
         protected const float AutoCloseSeconds = 5f;
 
         public bool IsOpen => _isOpen;
@@ -34,6 +35,9 @@ namespace Interactable
             _openVisual.SetActive(false);
             _isOpen = false;
         }
+
+        // Deactivating stops the pending open, so it no longer holds off the next one.
+        private void OnDisable() => _openRoutine = null;
 
         public virtual void Interact()
         {
@@ -74,17 +78,18 @@ namespace Interactable
 
         protected virtual void Open()
         {
-            // The open state is set only after the delay, so a second Interact during those 0.3 s
-            // starts another open coroutine.
-            if (_isOpen) return;
+            // The open state is set only after the delay, so the pending open is checked too; a
+            // second Interact during those 0.3 s starts no other open coroutine.
+            if (_isOpen || _openRoutine != null) return;
             AudioManager.instance?.PlayRandomDoorOpen();
-            StartCoroutine(OpenDelayed());
+            _openRoutine = StartCoroutine(OpenDelayed());
         }
 
         private IEnumerator OpenDelayed()
         {
             // The open visual appears 0.3 s after the sound starts.
             yield return new WaitForSeconds(0.3f);
+            _openRoutine = null;
             _closedVisual.SetActive(false);
             _openVisual.SetActive(true);
             _isOpen = true;
