@@ -1,5 +1,3 @@
-using Player;
-using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
 

@@ -1,5 +1,4 @@
 using System.Collections;
-using Transitions;
 using UnityEngine;
 
 namespace Interactable
